@@ -31,8 +31,9 @@ namespace BattleshipGame
             // Starts disabled because the ships begin parked; only the checks after a drag,
             // rotation or reset turn it on again.
             readyButton.IsEnabled = false;
-            // Preselects the contract's current difficulty, so the selector shows that value until
-            // the user picks another.
+            // Fills the selector, then preselects the contract's current difficulty, so the
+            // selector shows that value until the user picks another.
+            difficultySelector.ItemsSource = TitlePage.difficulties;
             difficultySelector.SelectedItem = game.Difficulty;
         }
 
