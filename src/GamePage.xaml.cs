@@ -136,6 +136,8 @@ public sealed partial class GamePage : Page
                 stream.SetLength(0);
                 ProtoBuf.Serializer.Serialize(stream, game);
             }
+            // Lets the file's provider commit the written file and releases the deferral.
+            await CachedFileManager.CompleteUpdatesAsync(file);
         }
     }
 

@@ -191,7 +191,7 @@ namespace BattleshipGame
                 ship.Cells[i].ParentShip = ship;
             }
 
-            ship.Orientation = ((ItemsWrapGrid)placementGrid.ItemsPanelRoot).Orientation;
+            ship.Orientation = ((ItemsWrapGrid)shipGrid.ItemsPanelRoot).Orientation;
 
             // Ensures that the position of the ship is determined relative the player's board instead of the placement grid
             if (isRelativeToPlayerBoard) 

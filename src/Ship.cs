@@ -5,6 +5,7 @@
  */
 using ProtoBuf;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using Windows.UI.Xaml.Controls;
 
@@ -20,7 +21,11 @@ namespace BattleshipGame
         [ProtoMember(1, OverwriteList = true)]
         public ObservableCollection<Cell> Cells { get; set; } = new ObservableCollection<Cell>();
 
-        [ProtoMember(2)]
+        /// <summary>
+        /// Horizontal is the initializer's value and so the one left out of a save; naming it as the
+        /// default makes protobuf-net write Vertical, the enum's zero, instead of dropping it.
+        /// </summary>
+        [ProtoMember(2), DefaultValue(Orientation.Horizontal)]
         public Orientation Orientation { get; set; } = Orientation.Horizontal;
 
         public Ship()

@@ -12,6 +12,7 @@ using System.Linq;
 using Windows.Graphics.Display;
 using Windows.Storage;
 using Windows.Storage.Pickers;
+using Windows.UI.Popups;
 using Windows.UI.ViewManagement;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
@@ -48,31 +49,41 @@ namespace BattleshipGame
             {
                 CachedFileManager.DeferUpdates(loadedFile);
                 GameContract saveGame;
-                using (var readStream = await loadedFile.OpenStreamForReadAsync())
-                    saveGame = Serializer.Deserialize<GameContract>(readStream);
-
-                foreach (var ship in saveGame.Player_1.Ships)
+                // A damaged or mismatched file throws while it is read or relinked; it is
+                // reported and the title page stays.
+                try
                 {
-                    for (int i = 0; i < ship.CellCount; i++)
+                    using (var readStream = await loadedFile.OpenStreamForReadAsync())
+                        saveGame = Serializer.Deserialize<GameContract>(readStream);
+
+                    foreach (var ship in saveGame.Player_1.Ships)
                     {
-                        // Swaps the saved cell for the board cell at the same Column and Row, so
-                        // ship and board share one instance and hits recorded on the board count
-                        // toward IsSunk; Single throws if the board has no such cell or more than
-                        // one.
-                        ship.Cells[i] = saveGame.Player_1.PlayerBoard.Single(c => c.Column == ship.Cells[i].Column && c.Row == ship.Cells[i].Row);
-                        ship.Cells[i].ParentShip = ship;
-                        // Set inside the loop, so a ship with no cells keeps its saved IsHidden.
-                        ship.IsHidden = false;
+                        for (int i = 0; i < ship.CellCount; i++)
+                        {
+                            // Swaps the saved cell for the board cell at the same Column and Row, so
+                            // ship and board share one instance and hits recorded on the board count
+                            // toward IsSunk; Single throws if the board has no such cell or more than
+                            // one.
+                            ship.Cells[i] = saveGame.Player_1.PlayerBoard.Single(c => c.Column == ship.Cells[i].Column && c.Row == ship.Cells[i].Row);
+                            ship.Cells[i].ParentShip = ship;
+                            // Set inside the loop, so a ship with no cells keeps its saved IsHidden.
+                            ship.IsHidden = false;
+                        }
+                    }
+                    foreach (var ship in saveGame.Player_2.Ships)
+                    {
+                        for (int i = 0; i < ship.CellCount; i++)
+                        {
+                            ship.Cells[i] = saveGame.Player_2.PlayerBoard.Single(c => c.Column == ship.Cells[i].Column && c.Row == ship.Cells[i].Row);
+                            ship.Cells[i].ParentShip = ship;
+                            ship.IsHidden = true;
+                        }
                     }
                 }
-                foreach (var ship in saveGame.Player_2.Ships)
+                catch (Exception)
                 {
-                    for (int i = 0; i < ship.CellCount; i++)
-                    {
-                        ship.Cells[i] = saveGame.Player_2.PlayerBoard.Single(c => c.Column == ship.Cells[i].Column && c.Row == ship.Cells[i].Row);
-                        ship.Cells[i].ParentShip = ship;
-                        ship.IsHidden = true;
-                    }
+                    await new MessageDialog("The file is not a saved Battleship game.").ShowAsync();
+                    return;
                 }
 
                 (Window.Current.Content as Frame).Navigate(typeof(GamePage), saveGame);

@@ -118,6 +118,7 @@ namespace BattleshipGame.Tests
             game.Player_2.PlayerID = "AI Player";
             game.Player_2.Carrier.Cells[0].ReceiveFire();
             game.Player_2.PlayerBoard[99].ReceiveFire();
+            game.Player_2.Destroyer.Orientation = Windows.UI.Xaml.Controls.Orientation.Vertical;
 
             GameContract loaded;
             using (var stream = new MemoryStream())
@@ -133,6 +134,7 @@ namespace BattleshipGame.Tests
             Assert.Equal(100, loaded.Player_2.PlayerBoard.Count);
             Assert.Equal(game.Player_2.PlayerBoard.Select(c => (c.Row, c.Column, c.State)), loaded.Player_2.PlayerBoard.Select(c => (c.Row, c.Column, c.State)));
             Assert.Equal(game.Player_1.Ships.SelectMany(s => s.Cells).Select(c => (c.Row, c.Column)), loaded.Player_1.Ships.SelectMany(s => s.Cells).Select(c => (c.Row, c.Column)));
+            Assert.Equal(game.Player_2.Ships.Select(s => s.Orientation), loaded.Player_2.Ships.Select(s => s.Orientation));
             Assert.Equal(game.Player_2.Carrier.Cells.Select(c => (c.Row, c.Column, c.State)), loaded.Player_2.Carrier.Cells.Select(c => (c.Row, c.Column, c.State)));
         }
     }
