@@ -216,9 +216,9 @@ public sealed partial class GamePage : Page
         {
             // The win controls are looked up by name inside the page that the current window's
             // frame is showing.
-            Grid testFinal = ((Window.Current.Content as Frame).Content as GamePage).Content as Grid;
-            (testFinal.FindName("winTextblock") as TextBlock).Text = game.Player_2.PlayerID + " Wins!";
-            (testFinal.FindName("continueButton") as Button).Visibility = Visibility.Visible;
+            Grid gamePageGrid = ((Window.Current.Content as Frame).Content as GamePage).Content as Grid;
+            (gamePageGrid.FindName("winTextblock") as TextBlock).Text = game.Player_2.PlayerID + " Wins!";
+            (gamePageGrid.FindName("continueButton") as Button).Visibility = Visibility.Visible;
         }
         else // if not they can have another turn
         {
