@@ -250,7 +250,7 @@ namespace BattleshipGame
                 shipGridItemsWrapGrid.Orientation = Orientation.Horizontal;
                 // Stacks ships at left 820, with tops 125 pixels apart starting at 50 in the order
                 // of the ship grids: first 50, second 175, third 300.
-                shipGrid.Margin = new Thickness(820, ships.Children.Where(s => s is GridView).ToList().IndexOf(shipGrid as UIElement) * 125 + 50, 0, 0);
+                shipGrid.Margin = new Thickness(820, ships.Children.Where(s => s is GridView).ToList().IndexOf(shipGrid) * 125 + 50, 0, 0);
             }
             readyButton.IsEnabled = (AllShipsHaveBeenPlaced() && !AnyShipIsOverlapping()); // Only enables the ready button if all ships have been placed properly
         }
@@ -274,7 +274,7 @@ namespace BattleshipGame
 
                     if (ship.Orientation == Orientation.Horizontal)
                     {
-                        char randomRow = (char)random.Next((int)'A', (int)'A' + 10); // Grab a random row letter
+                        char randomRow = (char)random.Next('A', 'A' + 10); // Grab a random row letter
                         // The upper bound of Next is exclusive, so columns run from 1 to 11 minus
                         // the length: a 5-cell ship starts in columns 1 to 6 and its last cell is
                         // at most column 10, while rows span 'A' to 'J'.
@@ -291,7 +291,7 @@ namespace BattleshipGame
                         // Vertical ships limit the starting row instead: a 5-cell ship starts
                         // between 'A' and 'F' so its last row is at most 'J', and any column from
                         // 1 to 10 is allowed.
-                        char randomRow = (char)random.Next((int)'A', (int)'A' + 10 - ship.CellCount + 1); // Grab a random row letter
+                        char randomRow = (char)random.Next('A', 'A' + 10 - ship.CellCount + 1); // Grab a random row letter
                         int randomColumn = random.Next(1, 10 + 1);
 
                         for (int i = 0; i < ship.CellCount; ++i)
