@@ -101,7 +101,7 @@ namespace BattleshipGame
 
             var scaledScreenSize = new Windows.Foundation.Size(screenSize.Width / dpiScale, screenSize.Height / dpiScale);
 
-            ApplicationView.PreferredLaunchViewSize = new Windows.Foundation.Size(scaledScreenSize.Width, scaledScreenSize.Height);
+            ApplicationView.PreferredLaunchViewSize = scaledScreenSize;
             ApplicationView.PreferredLaunchWindowingMode = ApplicationViewWindowingMode.PreferredLaunchViewSize;
         }
 
